@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using System.Data.Common;
+using System.Data.OleDb;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ApplicationEngine.Tests
+{
+    /// <summary>
+    /// Starts each run on a new database: registers the OleDb factory as a caller must on .NET 10,
+    /// deletes the files an earlier run left and creates every table through AccessDatabaseCreator.
+    /// </summary>
+    public static class Database
+    {
+        public static readonly List<string> Created = new List<string>();
+
+        static Database()
+        {
+            DbProviderFactories.RegisterFactory("System.Data.OleDb", OleDbFactory.Instance);
+            File.Delete(ThisApplication.DataDirectory + AppVariable.DBName);
+            File.Delete("churchDB.db");
+            var creator = new AccessDatabaseCreator();
+            Created.Add(creator.CreateAddressTable());
+            Created.Add(creator.CreateAppOwnerTable());
+            Created.Add(creator.CreateBankTable());
+            Created.Add(creator.CreateCellTable());
+            Created.Add(creator.CreateChurchProjectTable());
+            Created.Add(creator.CreateDepartmentTable());
+            Created.Add(creator.CreateImageTable());
+            Created.Add(creator.CreateLoginTable());
+            Created.Add(creator.CreateMeetingTable());
+            Created.Add(creator.CreateMembersTable());
+            Created.Add(creator.CreateOfferingTable());
+            Created.Add(creator.CreateOfferingGroupTable());
+            Created.Add(creator.CreateP2PrelationshipTable());
+            Created.Add(creator.CreatePaymentsTable());
+            Created.Add(creator.CreatePersonTable());
+            Created.Add(creator.CreateTitheCardTable());
+        }
+
+        /// <summary>The shared DBUtility4Access, once the database is ready.</summary>
+        public static DBUtility4Access Ready()
+        {
+            return AppVariable.dbUtil;
+        }
+
+        /// <summary>Saves an appOwner setting, whether or not an earlier test saved it.</summary>
+        public static void Setting(string key, string value)
+        {
+            if (!Ready().Insert(key, value)) Ready().Update(key, value);
+        }
+    }
+}
