@@ -298,6 +298,38 @@ namespace ApplicationEngine
         {
             return DropRecreate(this.DepartmentTable(), "dept");
         }
+        private string MainChurchTable()
+        {
+            string mainChurchString = "CREATE TABLE [mainChurch](" +
+                        " [ID] Text(5) NOT NULL, " +
+                        "[Name] Text(100) NOT NULL, " +
+                        "[Leader] Text(20) NULL, " +
+                        "[AssistantLeader] Text(20) NULL, " +
+                        "[Remark] Text(30) NULL, " +
+                        "[DateCreated] DATETIME NULL, " +
+                        "CONSTRAINT [PK_mainChurch] PRIMARY KEY([ID]))";
+                   return mainChurchString;
+        }
+        public string CreateMainChurchTable()
+        {
+            return CreateTable(this.MainChurchTable(),"mainChurch");
+        }
+        private string AssociationTable()
+        {
+            string associationString = "CREATE TABLE [association](" +
+                        " [ID] Text(5) NOT NULL, " +
+                        "[Name] Text(100) NOT NULL, " +
+                        "[Leader] Text(20) NULL, " +
+                        "[AssistantLeader] Text(20) NULL, " +
+                        "[Remark] Text(30) NULL, " +
+                        "[DateCreated] DATETIME NULL, " +
+                        "CONSTRAINT [PK_association] PRIMARY KEY([ID]))";
+                   return associationString;
+        }
+        public string CreateAssociationTable()
+        {
+            return CreateTable(this.AssociationTable(),"association");
+        }
         private string ImageTable()
         {
             string imageString = "CREATE TABLE [Image](" +
