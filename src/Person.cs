@@ -56,11 +56,11 @@ namespace ApplicationEngine
         }
 
         /// <summary>
-        /// Compares the full date, year included, so this is true only on the actual birth date.
+        /// Compares month and day only, so this is true on the person's birthday in every year.
         /// </summary>
         public virtual bool VerifyBirthday()
         {
-            if (this.DateOfBirth.Date == DateTime.Today) return true; else return false;
+            if (this.DateOfBirth.Month == DateTime.Today.Month && this.DateOfBirth.Day == DateTime.Today.Day) return true; else return false;
         }
         
         /// <summary>
