@@ -24,7 +24,7 @@ namespace ApplicationEngine.Tests
         [Fact]
         public void CreatesTablesAndSeedsOneAdministrator()
         {
-            Assert.Equal(16, Database.Created.Count);
+            Assert.Equal(18, Database.Created.Count);
             Assert.All(Database.Created, r => Assert.EndsWith(" Table created successfully", r));
 
             Assert.NotEqual("Cannot create Login Table", creator.CreateLoginTable());

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Data.Common;
 using System.Data.OleDb;
 using System.IO;
@@ -38,12 +40,24 @@ namespace ApplicationEngine.Tests
             Created.Add(creator.CreatePaymentsTable());
             Created.Add(creator.CreatePersonTable());
             Created.Add(creator.CreateTitheCardTable());
+            Created.Add(creator.CreateMainChurchTable());
+            Created.Add(creator.CreateAssociationTable());
         }
 
         /// <summary>The shared DBUtility4Access, once the database is ready.</summary>
         public static DBUtility4Access Ready()
         {
             return AppVariable.dbUtil;
+        }
+
+        /// <summary>Saves a person with the fields that Person requires.</summary>
+        public static string SavePerson(string id, string firstname, string surname, DateTime dateOfBirth, string mobile = null, string mobile2 = null)
+        {
+            return Ready().SaveNewRow("person", new HybridDictionary
+            {
+                ["ID"] = id, ["Firstname"] = firstname, ["Surname"] = surname, ["DateOfBirth"] = dateOfBirth,
+                ["Mobile"] = mobile, ["Mobile2"] = mobile2
+            });
         }
 
         /// <summary>Saves an appOwner setting, whether or not an earlier test saved it.</summary>
