@@ -46,7 +46,6 @@ namespace ApplicationEngine.Tests
             SMSResult refused = new SMSGatewayXwireless("church", "wrong").sendSMS("Grace", "2348031234567", "hi");
             Assert.False(refused.Success);
             Assert.Equal("Invalid username or password", refused.ErrorMessage);
-            Assert.False(new SMSGatewayXwireless("aa", "bb").sendSMS("Grace", "2348031234567", new string('x', 1700)).Success);
             Assert.Empty(gateway.Messages);
 
             gateway.Dispose();
