@@ -111,7 +111,7 @@ namespace Stubs
                 else
                     error = "Unknown method";
                 if (error != null) return "{\"" + error + "\"}";
-                Login(query["username"], query["password"], out account);
+                account = accounts[query["username"]];
                 return "{\"status1\":\"OK\",\"credit\":  " + account.Bought + ",\"availablecredit\":  " + account.Left +
                        ",\"validity\":  '" + Validity + "'}";
             }
