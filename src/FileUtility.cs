@@ -128,8 +128,8 @@ public class MailAttachment
 
     public System.Net.Mail.Attachment File
     {
-        // A new Attachment is built on every read, and all of them share the same stream.
-        get { return new System.Net.Mail.Attachment(Data, Filename, MediaType); }
+        // A new Attachment is built on every read, each on its own stream over the same bytes.
+        get { return new System.Net.Mail.Attachment(new System.IO.MemoryStream(stream.ToArray()), Filename, MediaType); }
     }
 
     public MailAttachment(byte[] data, string filename)

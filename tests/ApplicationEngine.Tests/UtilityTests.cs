@@ -61,6 +61,8 @@ namespace ApplicationEngine.Tests
             Assert.Equal("note.html", file.Name);
             Assert.Equal("text/html", file.ContentType.MediaType);
             Assert.Equal("<p>Hi</p>", new StreamReader(file.ContentStream).ReadToEnd());
+            file.Dispose();
+            Assert.Equal("<p>Hi</p>", new StreamReader(html.File.ContentStream).ReadToEnd());
         }
 
         [Fact]
