@@ -297,18 +297,19 @@ namespace ApplicationEngine
             SqlDataAdapter SQLDA = new SqlDataAdapter();
             SQLDA.UpdateCommand = new SqlCommand(LoadUpdateRowData(tableName, RD, PKcolumn, PKvalue), cn);
             DataTable DT = SelectTable(tableName);
-            DataColumn[] DC = new DataColumn[PKcolumn.Length];
-
-            for (short i = 0; i < PKcolumn.Length; i++)
-            {
-                DataColumn dd = DT.Columns[PKcolumn[i].ToString().Trim()];
-                DC[i] = dd;
-            }
-
-            DT.PrimaryKey = DC;
 
             if (DT != null)
             {
+                DataColumn[] DC = new DataColumn[PKcolumn.Length];
+
+                for (short i = 0; i < PKcolumn.Length; i++)
+                {
+                    DataColumn dd = DT.Columns[PKcolumn[i].ToString().Trim()];
+                    DC[i] = dd;
+                }
+
+                DT.PrimaryKey = DC;
+
                 try
                 {
                     r = DT.Rows.Find(PKvalue);

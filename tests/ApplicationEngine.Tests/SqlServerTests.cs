@@ -62,6 +62,7 @@ namespace ApplicationEngine.Tests
             Assert.Single(db.FilterDataTable(all, "Name", "Ada O'Neil").Rows);
             Assert.Equal("Ada O'Neil", db.SortDataTable(all, "Name ASC").Rows[0]["Name"]);
             Assert.StartsWith("ERROR: ", db.SaveNewRow("giver", new HybridDictionary { ["Name"] = "No ID" }));
+            Assert.Equal("Table not found", db.UpdateRow("noSuchTable", new HybridDictionary { ["Name"] = "X" }, new[] { "ID" }, new[] { "G1" }));
         }
 
         [Fact]
