@@ -14,7 +14,7 @@ namespace ApplicationEngine
     public class DBUtility
     {
         private SqlConnection cn = new SqlConnection(Str);
-        private static DataSet ds = new DataSet();
+        private DataSet ds = new DataSet();
         public static string savedMsg = "Data Saved Successfully";
         public static string updateMsg = "Data Updated Successfully";
         private static string Str2 = "Data Source=DBHOST.example\\SQLEXPRESS;Initial Catalog=churchDB;Persist Security Info=True;User ID=sa;Password=YOUR_PASSWORD";
@@ -57,7 +57,7 @@ namespace ApplicationEngine
             try
             {
                 if (cn.State == ConnectionState.Closed) cn.Open();
-
+                if (ds.Tables[tableName] != null) ds.Tables.Remove(tableName);
                 MyDA.Fill(ds, tableName);
 
                 return ds.Tables[tableName];
@@ -70,6 +70,10 @@ namespace ApplicationEngine
 
                 return null;
 
+            }
+            finally
+            {
+                if (cn.State != ConnectionState.Closed) cn.Close();
             }
 
         }

@@ -60,7 +60,7 @@ namespace ApplicationEngine
             try
             {
                 if (cn.State == ConnectionState.Closed) cn.Open();
-
+                if (ds.Tables[tableName] != null) ds.Tables.Remove(tableName);
                 myAdapter.Fill(ds, tableName);
                 return ds.Tables[tableName];
             }
@@ -68,6 +68,10 @@ namespace ApplicationEngine
             {
                 FileUtility.WriteToLogFile("ERROR: " + DateTime.Now + ex.Message);
                 return null;
+            }
+            finally
+            {
+                if (cn.State != ConnectionState.Closed) cn.Close();
             }
         }
         public DataTable SelectTable(String tableName, ArrayList columns)//Work for one table only//

@@ -140,6 +140,7 @@ namespace ApplicationEngine.Tests
             Assert.Contains(db.savedMsg, log);
 
             Assert.True(db.DeleteRow("note", "ID", "N4"));
+            Assert.False(db.DataExist("note", "ID", "N4"));
             Assert.Equal(3, db.FillTable("select * from [note]").Rows.Count);
 
             string picture = Path.GetTempFileName();

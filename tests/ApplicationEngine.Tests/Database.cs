@@ -4,6 +4,7 @@ using System.Collections.Specialized;
 using System.Data.Common;
 using System.Data.OleDb;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -58,6 +59,12 @@ namespace ApplicationEngine.Tests
                 ["ID"] = id, ["Firstname"] = firstname, ["Surname"] = surname, ["DateOfBirth"] = dateOfBirth,
                 ["Mobile"] = mobile, ["Mobile2"] = mobile2
             });
+        }
+
+        /// <summary>How many of this process's open handles are on the file, as Linux lists them.</summary>
+        public static int OpenHandles(string file)
+        {
+            return Directory.GetFiles("/proc/self/fd").Count(fd => new FileInfo(fd).LinkTarget == Path.GetFullPath(file));
         }
 
         /// <summary>Saves an appOwner setting, whether or not an earlier test saved it.</summary>

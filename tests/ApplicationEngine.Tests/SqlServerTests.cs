@@ -52,6 +52,7 @@ namespace ApplicationEngine.Tests
             Assert.True(db.DataExist("giver", "Name", "Chi"));
             Assert.True(db.DeleteRow("giver", "ID", "G3"));
             Assert.False(db.DeleteRow("giver", "ID", "G3"));
+            Assert.False(db.DataExist("giver", "ID", "G3"));
 
             Assert.Equal(3, db.FillTable("select * from giver where ID like 'G_'").Rows.Count);
             Assert.NotNull(db.SelectTable("giver", new ArrayList { "ID", "Name" }).Rows.Find("G2"));
@@ -59,6 +60,10 @@ namespace ApplicationEngine.Tests
             Assert.Single(db.SelectTable("giver", "ID", "G2", "Name", "Bola B").Rows);
             Assert.Equal(2, db.SelectTable("giver", "ID", "G2", "Name", "Ada O'Neil", false).Rows.Count);
             DataTable all = db.SelectTable("giver");
+            int rows = all.Rows.Count;
+            Assert.Equal(0, Database.OpenHandles("churchDB.db"));
+            new DBUtility().SelectTable("giver", "ID", "G2");
+            Assert.Equal(rows, all.Rows.Count);
             Assert.Single(db.FilterDataTable(all, "Name", "Ada O'Neil").Rows);
             Assert.Equal("Ada O'Neil", db.SortDataTable(all, "Name ASC").Rows[0]["Name"]);
             Assert.StartsWith("ERROR: ", db.SaveNewRow("giver", new HybridDictionary { ["Name"] = "No ID" }));
