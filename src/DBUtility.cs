@@ -248,10 +248,10 @@ namespace ApplicationEngine
             MyDA.Fill(ds, tableName);
 
             r = ds.Tables[tableName].NewRow();
-            LoadRowData(ref r, RD);
 
             try
             {
+                LoadRowData(ref r, RD);
                 ds.Tables[tableName].Rows.Add(r);
             }
             catch (Exception e)
@@ -291,6 +291,7 @@ namespace ApplicationEngine
             catch (Exception e)
             {
                 FileUtility.WriteToLogFile("ERROR: " + DateTime.Now + e.Message);
+                throw;
             }
         }
 
@@ -329,11 +330,11 @@ namespace ApplicationEngine
                 return "Table not found";
             }
 
-            LoadRowData(ref r, RD);
             DataRow[] ARR = { r };
 
             try
             {
+                LoadRowData(ref r, RD);
                 if (cn.State == ConnectionState.Closed) cn.Open();
                 SQLDA.Update(ARR);
                 return updateMsg;
@@ -539,6 +540,7 @@ namespace ApplicationEngine
                 {
                     String R = SaveNewRow(tableName, HT);
                     FileUtility.WriteToFile(LogFileName, R, ref DidWrite);
+                    if (R != savedMsg) return false;
 
                 }
                 else

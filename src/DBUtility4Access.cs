@@ -212,9 +212,9 @@ namespace ApplicationEngine
             myAdapter.Fill(ds, tableName);
 
             DataRow NDR = ds.Tables[tableName].NewRow();
-            LoadRowData(ref NDR, RD);
             try
             {
+                LoadRowData(ref NDR, RD);
                 ds.Tables[tableName].Rows.Add(NDR);
             }
             catch (Exception ex)
@@ -254,6 +254,7 @@ namespace ApplicationEngine
             catch (Exception ex)
             {
                 FileUtility.WriteToLogFile("ERROR: " + DateTime.Now + ex.Message);
+                throw;
             }
         }
         public string UpdateRow(String tableName, HybridDictionary RD, string[] PKcolumn, string[] PKvalue)
@@ -278,11 +279,10 @@ namespace ApplicationEngine
             }
             else { return "Table not found"; }
 
-            LoadRowData(ref DR, RD);
-
             DataRow[] Rows = new DataRow[] { DR };
             try
             {
+                LoadRowData(ref DR, RD);
                 if (cn.State == ConnectionState.Closed) cn.Open();
                 UpdMyAdapter.Update(Rows);// update the table
 
@@ -463,6 +463,7 @@ namespace ApplicationEngine
                 {
                     string SaveResult = SaveNewRow(tableName, RD);
                     FileUtility.WriteToFile(LogFileName, SaveResult,ref Result);
+                    if (SaveResult != savedMsg) return false;
 
                 }
                 else

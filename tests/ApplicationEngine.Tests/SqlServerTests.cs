@@ -37,6 +37,9 @@ namespace ApplicationEngine.Tests
             table.Rows.Add("G2", "Bola B");
             table.Rows.Add("G3", "Chi");
             Assert.True(db.UpdateTable("giver", table, new[] { "ID" }, "giverLog"));
+            table.Rows.Clear();
+            table.Rows.Add(null, "No ID");
+            Assert.False(db.UpdateTable("giver", table, new[] { "ID" }, "giverLog"));
 
             string picture = Path.GetTempFileName();
             File.WriteAllBytes(picture, new byte[] { 9, 8 });
@@ -67,6 +70,9 @@ namespace ApplicationEngine.Tests
             Assert.Single(db.FilterDataTable(all, "Name", "Ada O'Neil").Rows);
             Assert.Equal("Ada O'Neil", db.SortDataTable(all, "Name ASC").Rows[0]["Name"]);
             Assert.StartsWith("ERROR: ", db.SaveNewRow("giver", new HybridDictionary { ["Name"] = "No ID" }));
+            Assert.StartsWith("ERROR: ", db.SaveNewRow("giver", new HybridDictionary { ["ID"] = "TYPO", ["Nmae"] = "Eve" }));
+            Assert.False(db.DataExist("giver", "ID", "TYPO"));
+            Assert.StartsWith("ERROR: ", db.UpdateRow("giver", new HybridDictionary { ["Name"] = "X" }, new[] { "ID" }, new[] { "nobody" }));
             Assert.Equal("Table not found", db.UpdateRow("noSuchTable", new HybridDictionary { ["Name"] = "X" }, new[] { "ID" }, new[] { "G1" }));
         }
 
