@@ -301,6 +301,9 @@ namespace ApplicationEngine
             DataRow r;
             SqlDataAdapter SQLDA = new SqlDataAdapter();
             SQLDA.UpdateCommand = new SqlCommand(LoadUpdateRowData(tableName, RD, PKcolumn, PKvalue), cn);
+            int n = 0;
+            foreach (DictionaryEntry item in RD)
+                if (item.Value is byte[]) SQLDA.UpdateCommand.Parameters.AddWithValue("@p" + n++, item.Value);
             DataTable DT = SelectTable(tableName);
 
             if (DT != null)
@@ -376,9 +379,12 @@ namespace ApplicationEngine
             StringBuilder SB = new StringBuilder();
             SB.AppendFormat("update [{0}] set ", tableName);
 
+            int n = 0;
             foreach (DictionaryEntry item in HT)
             {
-                if (item.Value != null)
+                if (item.Value is byte[])
+                    SB.AppendFormat("[{0}]=@p{1},", item.Key.ToString(), n++);
+                else if (item.Value != null)
                     SB.AppendFormat("[{0}]='{1}',",item.Key.ToString(),EscapeLiteral(item.Value));
             }
 
@@ -724,6 +730,7 @@ namespace ApplicationEngine
             HybridDictionary HD = new HybridDictionary();
             HD[PKColumn] = PKvalue;
             HD[ImgColumname] = ConvertImageToStream(ImgPath);
+            if (HD[ImgColumname] == null) return "ERROR: Cannot read the image " + ImgPath;
 
             string res;
             if (IsNew)

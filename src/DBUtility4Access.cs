@@ -262,6 +262,8 @@ namespace ApplicationEngine
             DataRow DR;
             OleDbDataAdapter UpdMyAdapter = new OleDbDataAdapter();
             UpdMyAdapter.UpdateCommand = new OleDbCommand(LoadUpdateRowData(tableName, RD, PKcolumn, PKvalue), cn);
+            foreach (DictionaryEntry HE in RD)
+                if (HE.Value is byte[]) UpdMyAdapter.UpdateCommand.Parameters.AddWithValue("?", HE.Value);
 
             DataTable TB = SelectTable(tableName);
             if (TB != null)
@@ -330,7 +332,9 @@ namespace ApplicationEngine
             sb.AppendFormat("update [{0}] set ", tableName);
             foreach (DictionaryEntry HE in HT)
             {
-                if (HE.Value != null)
+                if (HE.Value is byte[])
+                    sb.AppendFormat("[{0}]=?,", HE.Key.ToString());
+                else if (HE.Value != null)
                     sb.AppendFormat("[{0}]='{1}',", HE.Key.ToString(), EscapeValue(HE.Value.ToString()));
             }
             sb.Remove(sb.Length - 1, 1);
@@ -585,6 +589,7 @@ namespace ApplicationEngine
             HybridDictionary HashTable = new HybridDictionary();
             HashTable[PKColumn] = PKvalue;//this might differ for Other tables
             HashTable[ImgColumname] = ConvertImageToStream(ImgPath);
+            if (HashTable[ImgColumname] == null) return "ERROR: Cannot read the image " + ImgPath;
             string Result;
             if (IsNew == true)
             {

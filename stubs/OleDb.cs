@@ -63,6 +63,12 @@ namespace System.Data.OleDb
         public OleDbDataAdapter() { }
 
         public OleDbDataAdapter(OleDbCommand selectCommand) : base(selectCommand) { }
+
+        public new OleDbCommand UpdateCommand
+        {
+            get { return (OleDbCommand)base.UpdateCommand; }
+            set { base.UpdateCommand = value; }
+        }
     }
 
     public sealed class OleDbCommandBuilder : SqliteStandInCommandBuilder

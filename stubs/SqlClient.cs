@@ -34,6 +34,12 @@ namespace System.Data.SqlClient
         public SqlDataAdapter() { }
 
         public SqlDataAdapter(SqlCommand selectCommand) : base(selectCommand) { }
+
+        public new SqlCommand UpdateCommand
+        {
+            get { return (SqlCommand)base.UpdateCommand; }
+            set { base.UpdateCommand = value; }
+        }
     }
 
     public sealed class SqlCommandBuilder : SqliteStandInCommandBuilder

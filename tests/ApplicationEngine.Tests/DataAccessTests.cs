@@ -147,6 +147,9 @@ namespace ApplicationEngine.Tests
             File.WriteAllBytes(picture, new byte[] { 1, 2, 3, 255 });
             Assert.Equal(db.savedMsg, db.SaveImage("Image", "Image", picture, "ID", "IMG1"));
             Assert.Equal(new byte[] { 1, 2, 3, 255 }, (byte[])db.RetrieveRow("Image", "ID", "IMG1")["Image"]);
+            File.WriteAllBytes(picture, new byte[] { 4, 5 });
+            Assert.Equal(db.updateMsg, db.SaveImage("Image", "Image", picture, "ID", "IMG1", false));
+            Assert.Equal(new byte[] { 4, 5 }, (byte[])db.RetrieveRow("Image", "ID", "IMG1")["Image"]);
         }
 
         [Fact]

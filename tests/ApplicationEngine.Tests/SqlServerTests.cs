@@ -52,6 +52,11 @@ namespace ApplicationEngine.Tests
             Assert.Equal(4, ada["Visits"]);
             Assert.Equal("Bola B", db.RetrieveValue("giver", "ID", "Name", "G2"));
             Assert.Equal(new byte[] { 9, 8 }, (byte[])db.RetrieveRow("giver", "ID", "G4")["Photo"]);
+            File.WriteAllBytes(picture, new byte[] { 7 });
+            Assert.Equal(DBUtility.updateMsg, db.SaveImage("giver", "Photo", picture, "ID", "G4", false));
+            Assert.Equal(new byte[] { 7 }, (byte[])db.RetrieveRow("giver", "ID", "G4")["Photo"]);
+            Assert.StartsWith("ERROR: ", db.SaveImage("giver", "Photo", picture + ".missing", "ID", "G5", true));
+            Assert.False(db.DataExist("giver", "ID", "G5"));
             Assert.True(db.DataExist("giver", "Name", "Chi"));
             Assert.True(db.DeleteRow("giver", "ID", "G3"));
             Assert.False(db.DeleteRow("giver", "ID", "G3"));
