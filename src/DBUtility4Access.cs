@@ -84,7 +84,7 @@ namespace ApplicationEngine
             string fCol = sb.ToString();
             if (fCol.EndsWith(",")) fCol = fCol.Remove(fCol.Length - 1);
             string SQL;
-            SQL = "select " + fCol + " from " + tableName;
+            SQL = "select " + fCol + " from [" + tableName + "]";
             OleDbCommand myCommand = new OleDbCommand(SQL, cn);
             OleDbDataAdapter myAdapter = new OleDbDataAdapter(myCommand);
             myAdapter.MissingSchemaAction = MissingSchemaAction.AddWithKey;
@@ -136,10 +136,10 @@ namespace ApplicationEngine
             string SQL;
             if (ANDcolumn)
             {
-                SQL = "select * from [" + tableName + "] where [" + column + "] =? and " + column2 + "=?";
+                SQL = "select * from [" + tableName + "] where [" + column + "] =? and [" + column2 + "]=?";
             }
             else
-                SQL = "select * from [" + tableName + "] where [" + column + "]=? or " + column2 + "=?";
+                SQL = "select * from [" + tableName + "] where [" + column + "]=? or [" + column2 + "]=?";
             OleDbCommand myCommand = new OleDbCommand(SQL, cn);
             myCommand.Parameters.AddWithValue("?", value ?? "");
             myCommand.Parameters.AddWithValue("?", value2 ?? "");
@@ -164,7 +164,7 @@ namespace ApplicationEngine
         public DataTable FilterDataTable<T>(DataTable Source, string column, T value)
         {
             DataView dv = new DataView(Source);
-            dv.RowFilter = "[" + column + "]='" + value.ToString() + "'";
+            dv.RowFilter = "[" + column + "]='" + value.ToString().Replace("'", "''") + "'";
             DataTable dtFiltered = dv.ToTable();
             return dtFiltered;
         }

@@ -75,11 +75,11 @@ namespace ApplicationEngine
                 var u = new Person(rw[ID].ToString());
                 if (u != null)
                 {
-                    if (u.Mobile != "")
+                    if (!string.IsNullOrEmpty(u.Mobile))
                     {
                         sb.AppendFormat("{0},", u.Mobile);
                     }
-                    else if (u.Mobile2 != "")
+                    else if (!string.IsNullOrEmpty(u.Mobile2))
                     {
                         sb.AppendFormat("{0},", u.Mobile2);
                     }
@@ -103,7 +103,7 @@ namespace ApplicationEngine
                 var m = new Person(rw[ID].ToString());
                 if (m != null)
                 {
-                    if (m.Name != "")
+                    if (m.Name.Trim() != "")
                     {
                         list.Add(m.Name);
                     }

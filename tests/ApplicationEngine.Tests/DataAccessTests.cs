@@ -87,6 +87,7 @@ namespace ApplicationEngine.Tests
             Assert.Equal(3, all.Rows.Count);
             Assert.Equal("ID", all.PrimaryKey.Single().ColumnName);
             Assert.Equal(2, db.FilterDataTable(all, "Branch", "Ikeja").Rows.Count);
+            Assert.Empty(db.FilterDataTable(all, "Name", "St Peter's").Rows);
             Assert.Equal("Third", db.SortDataTable(all, "Name DESC").Rows[0]["Name"]);
             Assert.Equal(3, db.SelectTable("bank", new ArrayList { "ID", "Name", "Branch" }).Rows.Count);
             Assert.Equal(2, db.SelectTable("bank", "Branch", "Ikeja").Rows.Count);

@@ -102,6 +102,7 @@ namespace ApplicationEngine.Tests
             Assert.Equal("Ant Assist ", cell.AssistantLeader.Name);
             Assert.Equal("Cell Road", cell.Place.Street);
             Assert.Equal("GL02", cell.Host.ID);
+            Assert.Null(new HouseFellowship("NONE").Host);
 
             var dept = new Department(" D1 ");
             Assert.Equal("D1", dept.ID);
