@@ -101,7 +101,7 @@ namespace ApplicationEngine
 
             try
             {
-                ds.Tables[tableName].Rows.Clear();
+                ds.Tables.Remove(tableName);
             }
             catch (Exception ex)
             {
@@ -245,6 +245,7 @@ namespace ApplicationEngine
             SqlCommand myCommand = new SqlCommand(Str, cn);
             SqlDataAdapter MyDA = new SqlDataAdapter(myCommand);
             MyDA.MissingSchemaAction = MissingSchemaAction.AddWithKey;
+            if (ds.Tables[tableName] != null) ds.Tables.Remove(tableName);
             MyDA.Fill(ds, tableName);
 
             r = ds.Tables[tableName].NewRow();

@@ -90,7 +90,7 @@ namespace ApplicationEngine
             myAdapter.MissingSchemaAction = MissingSchemaAction.AddWithKey;
             try
             {
-                ds.Tables[tableName].Rows.Clear();
+                ds.Tables.Remove(tableName);
             }
             catch (Exception ex)
             {
@@ -209,6 +209,7 @@ namespace ApplicationEngine
             OleDbDataAdapter myAdapter = new OleDbDataAdapter(myCommand);
             myAdapter.MissingSchemaAction = MissingSchemaAction.AddWithKey;
 
+            if (ds.Tables[tableName] != null) ds.Tables.Remove(tableName);
             myAdapter.Fill(ds, tableName);
 
             DataRow NDR = ds.Tables[tableName].NewRow();

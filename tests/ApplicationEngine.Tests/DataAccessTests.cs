@@ -89,7 +89,7 @@ namespace ApplicationEngine.Tests
             Assert.Equal(2, db.FilterDataTable(all, "Branch", "Ikeja").Rows.Count);
             Assert.Empty(db.FilterDataTable(all, "Name", "St Peter's").Rows);
             Assert.Equal("Third", db.SortDataTable(all, "Name DESC").Rows[0]["Name"]);
-            Assert.Equal(3, db.SelectTable("bank", new ArrayList { "ID", "Name", "Branch" }).Rows.Count);
+            Assert.Equal(3, db.SelectTable("bank", new ArrayList { "ID", "Name" }).Rows.Count);
             Assert.Equal(2, db.SelectTable("bank", "Branch", "Ikeja").Rows.Count);
             Assert.Single(db.SelectTable("bank", "Branch", "Ikeja", "Name", "First").Rows);
             Assert.Equal(3, db.SelectTable("bank", "Branch", "Ikeja", "Name", "Second", false).Rows.Count);
@@ -140,6 +140,8 @@ namespace ApplicationEngine.Tests
             Assert.Contains(db.updateMsg, log);
             Assert.Contains(db.savedMsg, log);
 
+            Assert.True(db.DeleteRow("note", "ID", "N3"));
+            Assert.Equal(db.savedMsg, db.SaveNewRow("note", new HybridDictionary { ["ID"] = "N3", ["Body"] = "again" }));
             Assert.True(db.DeleteRow("note", "ID", "N4"));
             Assert.False(db.DataExist("note", "ID", "N4"));
             Assert.Equal(3, db.FillTable("select * from [note]").Rows.Count);
