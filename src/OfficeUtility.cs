@@ -15,7 +15,7 @@ namespace ApplicationEngine
 
         /// <summary>
         /// Exports DT to a new workbook, saves it and shows it in Excel. Returns the saved path, or
-        /// a message when Excel cannot be created.
+        /// a message when Excel cannot be created or the workbook cannot be saved and opened.
         /// </summary>
         public string Table2Excel(System.Data.DataTable DT, string StrfileName)
         {
@@ -49,7 +49,7 @@ namespace ApplicationEngine
             wSheet.Columns.AutoFit();
 
             var path = AppFolder + "\\" + StrfileName + ".xlsx";
-            var filePath = Path.Combine(Environment.SpecialFolder.Personal.ToString(), path);
+            var filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), path.TrimStart('\\'));
 
             // Opening and closing for write creates the file if it is absent. Failures here are
             // only logged.
@@ -64,8 +64,9 @@ namespace ApplicationEngine
             }
             
             // Each failed save moves to a numbered name, e.g. Report1.xlsx, then Report2.xlsx. The
-            // loop repeats until the workbook opens.
+            // loop repeats until the workbook opens, ten tries at most; then the last error is returned.
             int counter=1;
+            int tries=0;
             while (true)
             {
                 try
@@ -76,7 +77,7 @@ namespace ApplicationEngine
                 {
                     FileUtility.WriteToLogFile(ex.Message +" [Office Utility Workbook Save]");
                     path = AppFolder + "\\" + StrfileName +counter.ToString()+ ".xlsx";
-                    filePath = Path.Combine(Environment.SpecialFolder.Personal.ToString(), path);
+                    filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), path.TrimStart('\\'));
                     counter++;
                 }
 
@@ -88,6 +89,7 @@ namespace ApplicationEngine
                 catch (Exception ex)
                 {
                     FileUtility.WriteToLogFile(ex.Message + " [Office Utility Workbook Open]");
+                    if (++tries == 10) return ex.Message;
                     continue;
                 }
 

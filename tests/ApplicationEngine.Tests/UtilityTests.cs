@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Reflection;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace ApplicationEngine.Tests
@@ -14,7 +15,6 @@ namespace ApplicationEngine.Tests
         [Fact]
         public void ExportsATableToExcel()
         {
-            Directory.CreateDirectory(Documents);
             var table = new DataTable();
             table.Columns.Add("ID");
             table.Columns.Add("Amount", typeof(decimal));
@@ -23,8 +23,13 @@ namespace ApplicationEngine.Tests
 
             string path = new OfficeUtility().Table2Excel(table, "Tithes");
             string app = Assembly.GetEntryAssembly().GetName().Name;
-            Assert.Equal(Path.Combine(Documents, "\\" + app + "\\Tithes.xlsx"), path);
+            Assert.Equal(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), app + "\\Tithes.xlsx"), path);
             Assert.Equal(new[] { "ID\tAmount", "P1\t10.5", "P2\t20" }, File.ReadAllLines(path));
+            File.Delete(path);
+
+            var intoMissingFolder = Task.Run(() => new OfficeUtility().Table2Excel(table, "missing/Tithes"));
+            Assert.True(intoMissingFolder.Wait(TimeSpan.FromSeconds(30)));
+            Assert.False(File.Exists(intoMissingFolder.Result));
         }
 
         [Fact]
