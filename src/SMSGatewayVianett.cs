@@ -33,7 +33,7 @@ namespace ApplicationEngine
             }
             else
             {
-                url += "&fromAlpha=" + msgsender;
+                url += "&fromAlpha=" + HttpUtility.UrlEncode(msgsender, Encoding.GetEncoding("ISO-8859-1"));
             }
 
             string result = DownloadString(url);

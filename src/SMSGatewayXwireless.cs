@@ -27,7 +27,7 @@ namespace ApplicationEngine
                                   "&sender=" + HttpUtility.UrlEncode(sender, Encoding.GetEncoding("ISO-8859-1")) +
                                   "&to=" + HttpUtility.UrlEncode(destinationNumbers, Encoding.GetEncoding("ISO-8859-1")) +
                                   "&message=" + HttpUtility.UrlEncode(msg, Encoding.GetEncoding("ISO-8859-1")) +
-                                  "& international=1 & format=json";
+                                  "&international=1&format=json";
             return url.Trim();
         }
 
@@ -39,7 +39,7 @@ namespace ApplicationEngine
             string url = "http://smsc.xwireless.net/API/WebSMS/Http/v1.0a/?" +
                           "method=credit_check&username=" + HttpUtility.UrlEncode(username) +
                           "&password=" + HttpUtility.UrlEncode(password) + 
-                          "& format=json";
+                          "&format=json";
             return url;
         }
 
@@ -84,7 +84,7 @@ namespace ApplicationEngine
             }
             else
             {
-                url = url0 + "&fromAlpha=" + msgsender;
+                url = url0 + "&fromAlpha=" + HttpUtility.UrlEncode(msgsender, Encoding.GetEncoding("ISO-8859-1"));
             }
             try
             {

@@ -92,7 +92,7 @@ namespace ApplicationEngine
 
         public int Pages
         {
-            get { return _messageBody.Length / XTER_PER_PAGE + 1; }
+            get { return (_messageBody.Length - 1) / XTER_PER_PAGE + 1; }
         }
 
         ///

@@ -3,7 +3,8 @@
 // here. A small HTTP/1.1 server on 127.0.0.1 that the caller sets as WebClient's proxy,
 //     WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + gateway.Port);
 // so that each request reaches it with its whole URL. It keeps the accounts it is given, records each
-// message and takes one credit for each 160 characters or part of them, for each destination.
+// message and takes one credit for each 160 characters or part of them, for each destination. The
+// Xwireless gateway answers in JSON only when asked with format=json, and in plain text otherwise.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -110,8 +111,10 @@ namespace Stubs
                     error = Login(query["username"], query["password"], out account);
                 else
                     error = "Unknown method";
-                if (error != null) return "{\"" + error + "\"}";
+                bool json = query["format"] == "json";
+                if (error != null) return json ? "{\"" + error + "\"}" : error;
                 account = accounts[query["username"]];
+                if (!json) return "OK credit=" + account.Bought + " availablecredit=" + account.Left + " validity=" + Validity;
                 return "{\"status1\":\"OK\",\"credit\":  " + account.Bought + ",\"availablecredit\":  " + account.Left +
                        ",\"validity\":  '" + Validity + "'}";
             }
