@@ -41,7 +41,7 @@ namespace ApplicationEngine
         public static void WriteToFile(string fileName, string message, ref bool openAfterCreation)
         {
             WriteToFile(message, fileName);
-            var path = AppFolder + fileName + ".txt";
+            var path = AppFolder + "\\" + fileName + ".txt";
             var filePath = Path.Combine(Environment.SpecialFolder.Personal.ToString(), path);
             if (openAfterCreation)
                 OpenAndRead(filePath);
@@ -93,8 +93,8 @@ namespace ApplicationEngine
         {
             if (File.Exists(file))
             {
-                File.OpenRead(file);
-                Process.Start(file);
+                File.OpenRead(file).Close();
+                Process.Start(new ProcessStartInfo(file) { UseShellExecute = true });
             }
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -49,6 +50,18 @@ namespace ApplicationEngine.Tests
             FileUtility.WriteToFile("another line", "report");
             string report = Path.Combine(Documents, ThisApplication.AppDirectory + "\\report.txt");
             Assert.Equal(2, File.ReadAllLines(report).Length);
+
+            // A desktop's opener that notes the file it is asked to open.
+            string opener = Path.Combine(Directory.CreateDirectory("opener").FullName, "xdg-open");
+            File.Delete(opener + ".log");
+            File.WriteAllText(opener, "#!/bin/sh\nprintf %s \"$1\" > \"$0.log\"\n");
+            File.SetUnixFileMode(opener, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            Environment.SetEnvironmentVariable("PATH", Path.GetDirectoryName(opener) + ":" + Environment.GetEnvironmentVariable("PATH"));
+            open = true;
+            FileUtility.WriteToFile("report", "a third line", ref open);
+            Assert.Equal(0, Database.OpenHandles(report));
+            Assert.True(SpinWait.SpinUntil(() => File.Exists(opener + ".log") && File.ReadAllText(opener + ".log") != "", 10000));
+            Assert.Equal(report, File.ReadAllText(opener + ".log"));
 
             FileUtility.FileAction(ref report);
             Assert.False(File.Exists(report));
