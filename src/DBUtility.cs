@@ -57,6 +57,7 @@ namespace ApplicationEngine
             try
             {
                 if (cn.State == ConnectionState.Closed) cn.Open();
+
                 if (ds.Tables[tableName] != null) ds.Tables.Remove(tableName);
                 MyDA.Fill(ds, tableName);
 

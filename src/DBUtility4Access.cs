@@ -60,6 +60,7 @@ namespace ApplicationEngine
             try
             {
                 if (cn.State == ConnectionState.Closed) cn.Open();
+
                 if (ds.Tables[tableName] != null) ds.Tables.Remove(tableName);
                 myAdapter.Fill(ds, tableName);
                 return ds.Tables[tableName];
