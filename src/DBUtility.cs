@@ -261,8 +261,8 @@ namespace ApplicationEngine
                 return ("ERROR: " + e.Message);
             }
 
-            SqlCommandBuilder DA = new SqlCommandBuilder(MyDA);
-            String x = DA.GetInsertCommand().CommandText;
+            SqlCommandBuilder cb = new SqlCommandBuilder(MyDA);
+            String x = cb.GetInsertCommand().CommandText;
 
             try
             {
@@ -493,8 +493,8 @@ namespace ApplicationEngine
 
             }
 
-            SqlCommandBuilder DA = new SqlCommandBuilder(MyDA);
-            String x = DA.GetInsertCommand().CommandText;
+            SqlCommandBuilder cb = new SqlCommandBuilder(MyDA);
+            String x = cb.GetInsertCommand().CommandText;
 
             try
             {
@@ -520,7 +520,7 @@ namespace ApplicationEngine
 
             DataTable HoldData = SelectTable(tableName);
 
-            Boolean Update = true;
+            Boolean isNew = true;
 
             foreach (DataRow RW in TB.Rows)
             {
@@ -536,18 +536,18 @@ namespace ApplicationEngine
                     {
                         if (RW[PKcolumn[0]].ToString().Trim() == rw[PKcolumn[0]].ToString().Trim())
                         {
-                            Update = false;
+                            isNew = false;
                             break;
                         }
                     }
                 }
 
-                Boolean DidWrite = false;
+                Boolean openAfterCreation = false;
 
-                if (Update)
+                if (isNew)
                 {
                     String R = SaveNewRow(tableName, HT);
-                    FileUtility.WriteToFile(LogFileName, R, ref DidWrite);
+                    FileUtility.WriteToFile(LogFileName, R, ref openAfterCreation);
                     if (R != savedMsg) return false;
 
                 }
@@ -555,12 +555,12 @@ namespace ApplicationEngine
                 {
                     String[] pkv = { RW[PKcolumn[0]].ToString() };
                     String R2 = UpdateRow(tableName, HT, PKcolumn, pkv);
-                    FileUtility.WriteToFile(LogFileName, R2, ref DidWrite);
+                    FileUtility.WriteToFile(LogFileName, R2, ref openAfterCreation);
 
                     if (R2 != updateMsg) return false;
                 }
 
-                Update = true;
+                isNew = true;
 
             }
 
@@ -774,10 +774,10 @@ namespace ApplicationEngine
             try
             {
                 FileStream fs = new FileStream(path , FileMode.Open);
-                byte[] FSBYte = new byte[fs.Length];
-                fs.Read(FSBYte, 0, (int)fs.Length);
+                byte[] imgbyte = new byte[fs.Length];
+                fs.Read(imgbyte, 0, (int)fs.Length);
                 fs.Close();
-                return FSBYte;
+                return imgbyte;
             }
             catch(Exception ex)
             {
@@ -823,15 +823,15 @@ namespace ApplicationEngine
 
         public bool Insert(string Datakey, string value)
         {
-            SqlCommand smd = new SqlCommand();
-            smd.CommandType = CommandType.Text;
-            smd.CommandText = "INSERT into [appOwner] (Datakey, Value) VALUES (@Datakey, @Value)";
-            smd.Parameters.AddWithValue("@Datakey", Datakey ?? "");
-            smd.Parameters.AddWithValue("@Value", value ?? "");
-            smd.Connection = cn;
+            SqlCommand cmd = new SqlCommand();
+            cmd.CommandType = CommandType.Text;
+            cmd.CommandText = "INSERT into [appOwner] (Datakey, Value) VALUES (@Datakey, @Value)";
+            cmd.Parameters.AddWithValue("@Datakey", Datakey ?? "");
+            cmd.Parameters.AddWithValue("@Value", value ?? "");
+            cmd.Connection = cn;
             try
             {
-                if (cn.State != ConnectionState.Open) cn.Open(); smd.ExecuteNonQuery(); return true;
+                if (cn.State != ConnectionState.Open) cn.Open(); cmd.ExecuteNonQuery(); return true;
             }
             catch (Exception)
             {
@@ -847,15 +847,15 @@ namespace ApplicationEngine
 
         public bool Update(string Datakey, string value)
         {
-            SqlCommand smd = new SqlCommand();
-            smd.CommandType = CommandType.Text;
-            smd.CommandText = "UPDATE [appOwner] SET Value= @Value where Datakey =@Datakey";
-            smd.Parameters.AddWithValue("@Value", value ?? "");
-            smd.Parameters.AddWithValue("@Datakey", Datakey ?? "");
-            smd.Connection = cn;
+            SqlCommand cmd = new SqlCommand();
+            cmd.CommandType = CommandType.Text;
+            cmd.CommandText = "UPDATE [appOwner] SET Value= @Value where Datakey =@Datakey";
+            cmd.Parameters.AddWithValue("@Value", value ?? "");
+            cmd.Parameters.AddWithValue("@Datakey", Datakey ?? "");
+            cmd.Connection = cn;
             try
             {
-                if (cn.State != ConnectionState.Open) cn.Open(); smd.ExecuteNonQuery(); return true;
+                if (cn.State != ConnectionState.Open) cn.Open(); cmd.ExecuteNonQuery(); return true;
             }
             catch
             {
@@ -878,10 +878,10 @@ namespace ApplicationEngine
         #region create table
         public bool CreateTable(string createString)
         {
-            SqlCommand smd = new SqlCommand(createString, cn);           
+            SqlCommand cmd = new SqlCommand(createString, cn);           
             try
             {
-                 if (cn.State != ConnectionState.Open) cn.Open(); smd.ExecuteNonQuery(); return true;
+                 if (cn.State != ConnectionState.Open) cn.Open(); cmd.ExecuteNonQuery(); return true;
             }
             catch
             {

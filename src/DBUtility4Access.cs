@@ -464,11 +464,11 @@ namespace ApplicationEngine
                         }
                     }
                 }
-                bool Result = false;
+                bool openAfterCreation = false;
                 if (isNew == true)
                 {
                     string SaveResult = SaveNewRow(tableName, RD);
-                    FileUtility.WriteToFile(LogFileName, SaveResult,ref Result);
+                    FileUtility.WriteToFile(LogFileName, SaveResult,ref openAfterCreation);
                     if (SaveResult != savedMsg) return false;
 
                 }
@@ -476,7 +476,7 @@ namespace ApplicationEngine
                 {
                     string[] Value2PK = new string[] { DRS[PKcolumn[0]].ToString() };
                     string UpdateResult = UpdateRow(tableName, RD, PKcolumn, Value2PK);
-                    FileUtility.WriteToFile(LogFileName, UpdateResult, ref Result);
+                    FileUtility.WriteToFile(LogFileName, UpdateResult, ref openAfterCreation);
 
                     if (UpdateResult != updateMsg) return false;
                 }
