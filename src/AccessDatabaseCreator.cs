@@ -18,7 +18,7 @@ namespace ApplicationEngine
         /// instance.
         /// </summary>
         Catalog cat = new Catalog();
-        OleDbConnection con = new OleDbConnection(tmpStr);
+        OleDbConnection con = new OleDbConnection(connectionString);
 
 
         public AccessDatabaseCreator()
@@ -41,7 +41,7 @@ namespace ApplicationEngine
                 try
                 {
                     //creates the database file.
-                    cat.Create(tmpStr);
+                    cat.Create(connectionString);
 
                     return "Database successfully created";
                 }
@@ -669,13 +669,13 @@ namespace ApplicationEngine
         private static string dbName = "ChurchDB.mdb";
         /// <summary>
         /// Static initialisers run in textual order, so dbPassword and dbName must be declared
-        /// before filename and tmpStr.
+        /// before filename and connectionString.
         /// </summary>
         private static string filename = ThisApplication.DataDirectory + dbName;
         /// <summary>
         /// Jet 4.0 opens only the older .mdb format.
         /// </summary>
-        private static string tmpStr = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + filename + ";Jet OLEDB:Database Password=" + dbPassword;
+        private static string connectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + filename + ";Jet OLEDB:Database Password=" + dbPassword;
 
 
 

@@ -70,16 +70,16 @@ namespace ApplicationEngine
 
             List<string> columns = new List<string>();
 
-            using (OleDbConnection oleDbConnection1 = new OleDbConnection(DBUtility4Access.Str))
+            using (OleDbConnection oleDbConnection = new OleDbConnection(DBUtility4Access.Str))
             {
-                oleDbConnection1.Open();
+                oleDbConnection.Open();
                 // Brackets are stripped from the name before it is wrapped in brackets again, so a
                 // name cannot close the quoting early; a null tbName throws here.
-                OleDbCommand oleDbCommand1 = new OleDbCommand("select * from [" + tbName.Replace("[", "").Replace("]", "") + "]", oleDbConnection1);
+                OleDbCommand oleDbCommand = new OleDbCommand("select * from [" + tbName.Replace("[", "").Replace("]", "") + "]", oleDbConnection);
 
                 // SchemaOnly returns the column metadata without reading any rows, so this stays
                 // cheap even on large tables.
-                using (OleDbDataReader oleDbReader = oleDbCommand1.ExecuteReader(CommandBehavior.SchemaOnly))
+                using (OleDbDataReader oleDbReader = oleDbCommand.ExecuteReader(CommandBehavior.SchemaOnly))
                 {
                     DataTable schemaTable = oleDbReader.GetSchemaTable();
                     DataColumn columnNames = schemaTable.Columns["ColumnName"];

@@ -4,20 +4,20 @@ using System.Data;
 namespace ApplicationEngine
 {
     /// <summary>
-    /// The account is the set of payments rows whose AcccountColumnName column equals ID. Balances
+    /// The account is the set of payments rows whose AccountColumnName column equals ID. Balances
     /// are sums of their Amount values.
     /// </summary>
     public class AccountBase
     {
         public string ID;
         private string paymentsTableName = "payments";
-        private string AcccountColumnName = "payer";
+        private string AccountColumnName = "payer";
         public string Description = "";
 
         public AccountBase(string id, string Column, string descrip)
         {
             ID = id;
-            AcccountColumnName = Column;
+            AccountColumnName = Column;
             Description = descrip.Trim();
         }
 
@@ -27,7 +27,7 @@ namespace ApplicationEngine
         public decimal AccountBalance()
         {
             decimal total = new Decimal(0);
-            var dt = AppVariable.dbUtil.SelectTable(paymentsTableName, AcccountColumnName, ID);
+            var dt = AppVariable.dbUtil.SelectTable(paymentsTableName, AccountColumnName, ID);
             if (dt != null)
             {
                 foreach (DataRow rw in dt.Rows)
@@ -39,7 +39,7 @@ namespace ApplicationEngine
 
         public DataTable TransactionTable(DateTime start, DateTime endDate)
         {
-            var dt = AppVariable.dbUtil.SelectTable(paymentsTableName, AcccountColumnName, ID);
+            var dt = AppVariable.dbUtil.SelectTable(paymentsTableName, AccountColumnName, ID);
             if (dt == null) return new DataTable();
             var dv = new DataView(dt);
             // Both bounds are inclusive, written with the current culture's short date pattern.
@@ -50,7 +50,7 @@ namespace ApplicationEngine
 
         public DataTable TransactionTable(DateTime endDate)
         {
-            var dt = AppVariable.dbUtil.SelectTable(paymentsTableName, AcccountColumnName, ID);
+            var dt = AppVariable.dbUtil.SelectTable(paymentsTableName, AccountColumnName, ID);
             if (dt == null) return new DataTable();
             var dv = new DataView(dt);
             dv.RowFilter = "PaymentDate <='" + endDate.ToString() +"'";
@@ -85,7 +85,7 @@ namespace ApplicationEngine
         public decimal GetOpeningBalance(DateTime Tdate)
         {
             decimal total = new Decimal(0);
-            var dt = AppVariable.dbUtil.SelectTable(paymentsTableName, AcccountColumnName, ID);
+            var dt = AppVariable.dbUtil.SelectTable(paymentsTableName, AccountColumnName, ID);
             if (dt != null)
             {
                 foreach (DataRow rw in dt.Rows)
@@ -105,7 +105,7 @@ namespace ApplicationEngine
         /// </summary>
         public decimal GetClosingBalance(DateTime Tdate, DateTime Tdate2)
         {
-            var dt = AppVariable.dbUtil.SelectTable(paymentsTableName, AcccountColumnName, ID);
+            var dt = AppVariable.dbUtil.SelectTable(paymentsTableName, AccountColumnName, ID);
             decimal total = GetOpeningBalance(Tdate.Date);
 
             if (dt != null)

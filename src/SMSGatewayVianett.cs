@@ -26,8 +26,8 @@ namespace ApplicationEngine
                             "&destinationaddr=" + HttpUtility.UrlEncode(destinationaddr,Encoding.GetEncoding("ISO-8859-1")) +
                             "&message=" + HttpUtility.UrlEncode(message, Encoding.GetEncoding("ISO-8859-1")) +
                             "&refno=1";
-            long max;
-            if (long.TryParse(msgsender, out max))
+            long number;
+            if (long.TryParse(msgsender, out number))
             {
                 url += "&sourceAddr=" + msgsender;
             }

@@ -76,15 +76,15 @@ namespace ApplicationEngine
             string msg = null;
             string url;
             SMSResult smsresult = null;
-            string url0 = BuildUrl("compose", msgsender, message, destinationaddr);
-            long max;
-            if (long.TryParse(msgsender, out max))
+            string composeUrl = BuildUrl("compose", msgsender, message, destinationaddr);
+            long number;
+            if (long.TryParse(msgsender, out number))
             {
-                url = url0 + "&sourceAddr=" + msgsender;
+                url = composeUrl + "&sourceAddr=" + msgsender;
             }
             else
             {
-                url = url0 + "&fromAlpha=" + HttpUtility.UrlEncode(msgsender, Encoding.GetEncoding("ISO-8859-1"));
+                url = composeUrl + "&fromAlpha=" + HttpUtility.UrlEncode(msgsender, Encoding.GetEncoding("ISO-8859-1"));
             }
             try
             {
@@ -125,21 +125,21 @@ namespace ApplicationEngine
         private SMSResult ParseServerResult(string SResult)
         {
             // {"status1":"OK","credit":  1525,"availablecredit":  1505,"validity":  'MAY 10 2010'}
-            string lo = SResult.Remove(0, 2).Trim();
-            lo = lo.Remove(lo.Length - 2, 2);
+            string body = SResult.Remove(0, 2).Trim();
+            body = body.Remove(body.Length - 2, 2);
             SMSResult smsresult = new SMSResult();
 
-            if (!lo.Contains(",")) // failure
+            if (!body.Contains(",")) // failure
             {
                 smsresult.Balance = -1;
                 smsresult.ErrorCode = 1;
-                smsresult.ErrorMessage = lo;
+                smsresult.ErrorMessage = body;
                 smsresult.TotalCreditPurchased = -1;
                 smsresult.Success = false;
             }
             else
             {
-                string[] data = lo.Split(',');
+                string[] data = body.Split(',');
                 HybridDictionary responseData = new HybridDictionary();
 
                 foreach (string s in data)

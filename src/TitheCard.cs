@@ -79,34 +79,34 @@ namespace ApplicationEngine
 
         public DataTable Payments(int year)
         {
-            DataTable excepted = Payments();
+            DataTable payments = Payments();
             
-            foreach (DataRow r in excepted.Rows)
+            foreach (DataRow r in payments.Rows)
             {
                 DateTime dt = (DateTime)r["PaymentDate"];
                 if (dt.Year != year) //Get payments for the specified year only
                 {
-                    excepted.Rows[excepted.Rows.IndexOf(r)].Delete();
+                    payments.Rows[payments.Rows.IndexOf(r)].Delete();
                 }
             }//foreach row
-            excepted.AcceptChanges();
-            return excepted;
+            payments.AcceptChanges();
+            return payments;
         }
 
         public DataTable Payments(int year, int month)
         {
-            DataTable excepted = Payments();
+            DataTable payments = Payments();
 
-            foreach (DataRow r in excepted.Rows)
+            foreach (DataRow r in payments.Rows)
             {
                 DateTime dt = (DateTime)r["PaymentDate"];
                 if (dt.Year != year || dt.Month != month) //Get payments for the specified year and month only
                 {
-                    excepted.Rows[excepted.Rows.IndexOf(r)].Delete();
+                    payments.Rows[payments.Rows.IndexOf(r)].Delete();
                 }
             }//foreach row
-            excepted.AcceptChanges();
-            return excepted;
+            payments.AcceptChanges();
+            return payments;
         }
 
         /// <summary>
