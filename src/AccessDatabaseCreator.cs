@@ -592,8 +592,7 @@ namespace ApplicationEngine
             // The name includes today's date with the separators removed, so a second backup on
             // the same day overwrites the first.
             string bkfileonly = System.IO.Path.GetFileNameWithoutExtension(dbName) + "_" + DateTime.Today.ToString().Replace("/", "").Replace(" ", "").Replace(":", "") + ".zip";
-            string bkFile = bkfileonly;
-            bkFile = System.IO.Path.Combine(bkpath, bkFile);
+            string bkFile = System.IO.Path.Combine(bkpath, bkfileonly);
             try
             {
                 using (ZipFile zip = new ZipFile())

@@ -26,7 +26,7 @@ namespace ApplicationEngine
         /// </summary>
         public decimal AccountBalance()
         {
-            decimal total = new Decimal(0);
+            decimal total = 0;
             var dt = AppVariable.dbUtil.SelectTable(paymentsTableName, AccountColumnName, ID);
             if (dt != null)
             {
@@ -44,8 +44,7 @@ namespace ApplicationEngine
             var dv = new DataView(dt);
             // Both bounds are inclusive, written with the current culture's short date pattern.
             dv.RowFilter = "PaymentDate >='" +  start.ToShortDateString() + "' and PaymentDate <='" + endDate.ToShortDateString() + "'";
-            var dt1 = dv.ToTable();
-            return dt1;
+            return dv.ToTable();
         }
 
         public DataTable TransactionTable(DateTime endDate)
@@ -54,8 +53,7 @@ namespace ApplicationEngine
             if (dt == null) return new DataTable();
             var dv = new DataView(dt);
             dv.RowFilter = "PaymentDate <='" + endDate.ToString() +"'";
-            var dt1 = dv.ToTable();
-            return dt1;
+            return dv.ToTable();
         }
 
         protected static DataTable Table(string tbName)
@@ -69,7 +67,7 @@ namespace ApplicationEngine
         /// </summary>
         public  decimal CalculateTransaction(DataTable Trans, string TransType)
         {
-            decimal total = new Decimal(0);
+            decimal total = 0;
             foreach(DataRow rw in Trans.Rows)
                 if (rw["Type"].ToString().Trim() == TransType.Trim())
                 {
@@ -84,7 +82,7 @@ namespace ApplicationEngine
         /// </summary>
         public decimal GetOpeningBalance(DateTime Tdate)
         {
-            decimal total = new Decimal(0);
+            decimal total = 0;
             var dt = AppVariable.dbUtil.SelectTable(paymentsTableName, AccountColumnName, ID);
             if (dt != null)
             {
@@ -126,10 +124,8 @@ namespace ApplicationEngine
         /// </summary>
         public string Calcnextsum(decimal prevSum, decimal value)
         {
-            decimal nextSum = new Decimal(0);
-
-            nextSum = prevSum + value;
-            if (nextSum < new Decimal(0))
+            decimal nextSum = prevSum + value;
+            if (nextSum < 0)
             {
                 return "("+nextSum.ToString("###,###,##0.00")+")";
             }
@@ -142,7 +138,7 @@ namespace ApplicationEngine
         /// </summary>
         public string Formatdecimal(decimal value)
         {
-            if (value < new Decimal(0))
+            if (value < 0)
             {
                 return "("+ Math.Abs(value).ToString("###,###,##0.00") +")";
             }

@@ -262,7 +262,7 @@ namespace ApplicationEngine
             }
 
             SqlCommandBuilder cb = new SqlCommandBuilder(MyDA);
-            String x = cb.GetInsertCommand().CommandText;
+            cb.GetInsertCommand();
 
             try
             {
@@ -314,8 +314,7 @@ namespace ApplicationEngine
 
                 for (short i = 0; i < PKcolumn.Length; i++)
                 {
-                    DataColumn dd = DT.Columns[PKcolumn[i].ToString().Trim()];
-                    DC[i] = dd;
+                    DC[i] = DT.Columns[PKcolumn[i].Trim()];
                 }
 
                 DT.PrimaryKey = DC;
@@ -494,7 +493,7 @@ namespace ApplicationEngine
             }
 
             SqlCommandBuilder cb = new SqlCommandBuilder(MyDA);
-            String x = cb.GetInsertCommand().CommandText;
+            cb.GetInsertCommand();
 
             try
             {
@@ -622,8 +621,7 @@ namespace ApplicationEngine
 
                 if (ID.Length > 20)
                 {
-                    int xx= ID.Length - 20;
-                    ID = ID.Substring(xx); 
+                    ID = ID.Substring(ID.Length - 20);
                 }
 
                 return ID;

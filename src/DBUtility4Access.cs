@@ -228,7 +228,7 @@ namespace ApplicationEngine
             cb.QuotePrefix = "[";
             cb.QuoteSuffix = "]";
 
-            string str = cb.GetInsertCommand().CommandText;
+            cb.GetInsertCommand();
             try
             {
                 if (cn.State == ConnectionState.Closed) cn.Open();
@@ -273,8 +273,7 @@ namespace ApplicationEngine
                 DataColumn[] PKColumns = new DataColumn[PKcolumn.Length];
                 for (short i = 0; i < PKcolumn.Length; i++)
                 {
-                    DataColumn PKColumn = TB.Columns[PKcolumn[i].ToString().Trim()];
-                    PKColumns[i] = PKColumn;
+                    PKColumns[i] = TB.Columns[PKcolumn[i].Trim()];
                 }
                 TB.PrimaryKey = PKColumns;
                 try { DR = TB.Rows.Find(PKvalue); }
@@ -423,7 +422,7 @@ namespace ApplicationEngine
             OleDbCommandBuilder cb = new OleDbCommandBuilder(myAdapter);
             cb.QuotePrefix = "[";
             cb.QuoteSuffix = "]";
-            string str = cb.GetInsertCommand().CommandText;
+            cb.GetInsertCommand();
             try
             {
                 if (cn.State == ConnectionState.Closed) cn.Open();
@@ -450,7 +449,7 @@ namespace ApplicationEngine
             {
                 for (int i = 0; i < TB.Columns.Count; i++)
                 {
-                    RD[TB.Columns[i].ColumnName.ToString()] = DRS[i];
+                    RD[TB.Columns[i].ColumnName] = DRS[i];
                 }
                 // check for primary key. it should be unique
                 if (TT != null)
@@ -517,8 +516,7 @@ namespace ApplicationEngine
                 }
                 if (IDStr.Length > 20)
                 {
-                    int ln = IDStr.Length - 20;
-                    IDStr = IDStr.Substring(ln);
+                    IDStr = IDStr.Substring(IDStr.Length - 20);
 
                 }
                 return IDStr;
@@ -625,7 +623,7 @@ namespace ApplicationEngine
                 byte[] imgbyte = new byte[fs.Length];
                 fs.Read(imgbyte, 0, Convert.ToInt32(fs.Length));
                 fs.Close();
-                return (imgbyte);
+                return imgbyte;
             }
             catch (Exception ex)
             {

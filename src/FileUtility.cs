@@ -28,8 +28,7 @@ namespace ApplicationEngine
                 Process[] Pr = Process.GetProcessesByName("Notepad");
                 for (int i = 0; i < Pr.Length; i++)
                 {
-                    Process cPr = Pr[i];
-                    cPr.Kill();
+                    Pr[i].Kill();
                 }
             }
         }

@@ -149,13 +149,11 @@ namespace ApplicationEngine
         private string FormatNumber(string inputNumber, string CountryCode="234")
         {
             StringBuilder sb = new StringBuilder();
-            int count = 0;
             foreach (char c in inputNumber)
             {
                 if (Char.IsDigit(c))
                 {
                     sb.Append(c);
-                    count++;
                 }
             }
             if (sb.ToString().Trim() == "")
@@ -196,7 +194,7 @@ namespace ApplicationEngine
             {
                 value = value.Remove(value.LastIndexOf(','));
             }
-            return value.ToString();
+            return value;
 
         }//end method
 

@@ -24,7 +24,7 @@ namespace ApplicationEngine
                 }
                 catch (Exception ex)
                 {
-                    FileUtility.WriteToLogFile((ex.Message));
+                    FileUtility.WriteToLogFile(ex.Message);
                 }
             }
         }
@@ -169,7 +169,7 @@ namespace ApplicationEngine
 
         public decimal TotalYearPayment(int year)
         {
-            decimal value = new decimal(0);
+            decimal value = 0;
             foreach (DataRow row in Payments(year).Rows)
             {
                 value += (decimal)(row["Amount"]);
@@ -179,7 +179,7 @@ namespace ApplicationEngine
 
         public decimal TotalMonthPayment(int year,int month)
         {
-            decimal value = new decimal(0);
+            decimal value = 0;
             foreach (DataRow row in Payments(year,month).Rows)
             {
                 value += (decimal)(row["Amount"]);
