@@ -10,7 +10,7 @@ using Xunit;
 
 namespace ApplicationEngine.Tests
 {
-    /// <summary>Jobs 1 to 7 through AccessDatabaseCreator, AppVariable.dbUtil and AccessServer.</summary>
+    /// <summary>Creating, reading and writing the database through AccessDatabaseCreator, AppVariable.dbUtil and AccessServer.</summary>
     public class DataAccessTests
     {
         private readonly DBUtility4Access db = Database.Ready();

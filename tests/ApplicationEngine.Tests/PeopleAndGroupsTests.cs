@@ -5,7 +5,7 @@ using Xunit;
 
 namespace ApplicationEngine.Tests
 {
-    /// <summary>Jobs 9 to 11: people, lists of people and groups, loaded from saved rows.</summary>
+    /// <summary>People, lists of people and groups, loaded from saved rows.</summary>
     public class PeopleAndGroupsTests
     {
         private readonly DBUtility4Access db = Database.Ready();

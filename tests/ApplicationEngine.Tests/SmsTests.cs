@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ApplicationEngine.Tests
 {
-    /// <summary>Job 17: SMSUtility and both gateway classes, through the SMS gateway stand-in.</summary>
+    /// <summary>SMSUtility and both gateway classes, through the SMS gateway stand-in.</summary>
     public class SmsTests : IDisposable
     {
         private readonly SmsGatewayStandIn gateway = new SmsGatewayStandIn(("church", "secret", 100), ("aa", "bb", 10));

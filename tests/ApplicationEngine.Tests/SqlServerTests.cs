@@ -7,7 +7,7 @@ using Xunit;
 
 namespace ApplicationEngine.Tests
 {
-    /// <summary>Job 8: the calls of jobs 3 to 6 through DBUtility, on the SQL Server stand-in.</summary>
+    /// <summary>Reads, writes, IDs and settings through DBUtility, on the SQL Server stand-in.</summary>
     public class SqlServerTests
     {
         private readonly DBUtility db = new DBUtility();

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ApplicationEngine.Tests
 {
-    /// <summary>Jobs 12 and 13: tithe cards and account balances over saved payments.</summary>
+    /// <summary>Tithe cards and account balances over saved payments.</summary>
     public class TitheAndAccountTests
     {
         private readonly DBUtility4Access db = Database.Ready();

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ApplicationEngine.Tests
 {
-    /// <summary>Jobs 14, 15, 16 and 18: Excel export, log and text files, mail attachments, head count.</summary>
+    /// <summary>Excel export, log and text files, mail attachments, head count.</summary>
     public class UtilityTests
     {
         private static readonly string Documents = Environment.SpecialFolder.Personal.ToString();
